@@ -1,0 +1,7 @@
+namespace Shared.Interfaces
+{
+    public interface IDevice
+    {
+        bool CheckVersion(int major, int minor);
+    }
+}
