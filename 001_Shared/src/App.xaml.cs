@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+
 namespace Shared
 {
     using Shared.Helper;
@@ -10,7 +12,6 @@ namespace Shared
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         private Service service;

@@ -1,5 +1,6 @@
 using System;
 using Java.Util;
+[assembly: Xamarin.Forms.Dependency(typeof(Cyvilio.Droid.Localize))]
 namespace Cyvilio.Droid
 {
     public class Localize : Shared.ILocalize

@@ -4,6 +4,7 @@ using Shared.Pages;
 using Shared.Services;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Windows.Input;
 using Xamarin.Forms;
 
 namespace Shared.ViewModels

@@ -228,6 +228,7 @@ namespace Shared.ViewModels
                 return;
             }
 
+            IsRefreshing = true;
             RefreshCommand.ChangeCanExecute();
 
             try

@@ -7,6 +7,7 @@ using Shared.Interfaces;
 
 using Android.Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Pelravel.Droid.InterfaceImplementation.DeviceNavigation))]
 namespace Pelravel.Droid.InterfaceImplementation
 {
     /// <summary>

@@ -8,6 +8,7 @@ using Shared.Interfaces;
 using Shared.Pages.Components;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Pelravel.Droid.InterfaceImplementation.EntryPopupLoader))]
 namespace Pelravel.Droid.InterfaceImplementation
 {
     /// <summary>

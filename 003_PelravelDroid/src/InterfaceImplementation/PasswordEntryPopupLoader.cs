@@ -9,6 +9,7 @@ using Shared.Pages.Components;
 
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Pelravel.Droid.InterfaceImplementation.PasswordEntryPopupLoader))]
 namespace Pelravel.Droid.InterfaceImplementation
 {
     /// <summary>

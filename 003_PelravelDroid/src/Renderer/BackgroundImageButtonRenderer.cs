@@ -13,6 +13,7 @@ using AP = Android.Widget;
 using System.ComponentModel;
 using System.Threading.Tasks;
 
+[assembly: ExportRenderer(typeof(BackgroundImageButton), typeof(BackgroundImageButtonRenderer))]
 namespace Pelravel.Droid.Renderer
 {
     public class BackgroundImageButtonRenderer : ButtonRenderer {

@@ -5,6 +5,7 @@ using Shared.Pages.Components;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Picker), typeof(Pelravel.Droid.Renderer.BindablePickerRenderer))]
 namespace Pelravel.Droid.Renderer
 {
     public class BindablePickerRenderer : PickerRenderer

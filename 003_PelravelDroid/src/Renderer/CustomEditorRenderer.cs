@@ -8,6 +8,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using EditorRenderer = Xamarin.Forms.Platform.Android.EditorRenderer;
 
+[assembly: ExportRenderer(typeof(CustomEditor), typeof(Pelravel.Droid.Renderer.CustomEditorRenderer))]
 namespace Pelravel.Droid.Renderer
 {
     public class CustomEditorRenderer : EditorRenderer

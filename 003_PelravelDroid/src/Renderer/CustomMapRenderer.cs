@@ -17,12 +17,14 @@ using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
 using AP = Android.Widget;
 using Application = Android.App.Application;
+using ImageButton = Android.Widget.ImageButton;
 using Math = System.Math;
 using Shared.Pages.Components;
 using System.Threading.Tasks;
 using Shared.Helper;
 using Shared.Interfaces;
 
+[assembly: ExportRenderer(typeof(CustomMap), typeof(Pelravel.Droid.Renderer.CustomMapRenderer))]
 namespace Pelravel.Droid.Renderer
 {
     /// <summary>

@@ -12,6 +12,7 @@ using Android.Views;
 using Java.Lang;
 using Android.Widget;
 
+[assembly: ExportRenderer(typeof(TabbedPageExtended), typeof(Pelravel.Droid.Renderer.CustomTabbedPageRenderer))]
 namespace Pelravel.Droid.Renderer
 {
     /// <summary>

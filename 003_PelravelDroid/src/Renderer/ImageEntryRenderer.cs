@@ -13,6 +13,7 @@ using Xamarin.Forms.Platform.Android;
 using EditorRenderer = Xamarin.Forms.Platform.Android.EditorRenderer;
 using Math = Java.Lang.Math;
 
+[assembly: ExportRenderer(typeof(ImageEntry), typeof(Pelravel.Droid.Renderer.ImageEntryRenderer))]
 namespace Pelravel.Droid.Renderer
 {
     internal class ImageEntryRenderer : Xamarin.Forms.Platform.Android.EntryRenderer

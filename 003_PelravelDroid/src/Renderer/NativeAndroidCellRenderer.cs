@@ -13,9 +13,9 @@ using Pelravel.Droid;
 using Shared;
 using Shared.Model;
 using Shared.Pages.Components;
-using Shared.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: ExportCell(typeof(NativeCell), typeof(Pelravel.Droid.Renderer.NativeAndroidCellRenderer))]
 namespace Pelravel.Droid.Renderer
 {
     /// <summary>

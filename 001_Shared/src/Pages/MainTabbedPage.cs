@@ -1,3 +1,4 @@
+using Shared.Interfaces;
 using Shared.ViewModels;
 using Shared.Services;
 using Xamarin.Forms;
@@ -7,12 +8,15 @@ using System;
 
 namespace Shared.Pages
 {
-    public class MainTabbedPage_old : Xamarin.Forms.TabbedPage
+    public class MainTabbedPage : Custom.TabbedPageExtended
     {
         private RouteLogPage routeLogPage = null;
 
-        public MainTabbedPage_old()
+        public MainTabbedPage()
         {
+            ISettings settings = DependencyService.Get<ISettings>();
+            IconTintSelected = settings.GetStatusBarSelectedColor();
+            IconTintDeselected = settings.GetStatusBarDeselectedColor();
             this.On<Android>().SetToolbarPlacement(ToolbarPlacement.Bottom);
             this.On<Android>().GetToolbarPlacement();
             ViewModelSettings viewModelSettings = new ViewModelSettings(false);
