@@ -1,0 +1,139 @@
+using System.Linq;
+using Android.StandIn;
+using Android.Widget;
+using Shared.Pages;
+using Shared.Pages.Components;
+using Shared.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+using Resource = Pelravel.Droid.Resource;
+
+namespace Tests
+{
+    [Collection("app")]
+    public class UnitListTests
+    {
+        readonly AppFixture app;
+
+        public UnitListTests(AppFixture app)
+        {
+            this.app = app;
+        }
+
+        /// <summary>The row the platform builds for a unit's cell.</summary>
+        static Android.Views.View Row(PageUnitList page, string unitId) => Phone.Run(() =>
+        {
+            var list = page.FindByName<ListViewCommand>("listUnits");
+            var unit = Ui.Unit(unitId);
+            var cell = (Cell)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(unit, list).CreateContent();
+            cell.BindingContext = unit;
+            return CellFactory.GetCell(cell, null, null, Phone.CurrentActivity, list);
+        });
+
+        [Fact]
+        public void ShowsTheTabsAndARowPerUnitAndOpensEachChoice()
+        {
+            var tabs = Ui.LogIn();
+            Assert.Equal(3, Phone.Run(() => tabs.Children.Count));
+            var page = Ui.Top<PageUnitList>(tabs);
+            Assert.Equal(app.Demo.Units.Select(u => u.Id), Phone.Run(() => page.FindByName<ListViewCommand>("listUnits").ItemsSource.Cast<Shared.Model.Unit>().Select(u => u.Id).ToList()));
+
+            // Lastbil 2: parked, 0 satellites, 85 % battery.
+            var row = Row(page, "1002");
+            Assert.Equal("Lastbil 2", row.FindViewById<TextView>(Resource.Id.unit_label).Text);
+            Assert.Equal("Mette Larsen", row.FindViewById<TextView>(Resource.Id.unit_driver).Text);
+            Assert.Equal("0", row.FindViewById<TextView>(Resource.Id.unit_satcount).Text);
+            Assert.Equal(Color.Red.ToAndroid().ToArgb(), row.FindViewById<TextView>(Resource.Id.unit_satcount).CurrentTextColor);
+            Assert.Equal("3 " + Ui.T("unitlist_days"), row.FindViewById<TextView>(Resource.Id.unit_timestamp).Text);
+            Assert.Equal(Resource.Drawable.batt80, row.FindViewById<ImageView>(Resource.Id.unit_icon_batt).ResourceId);
+            Assert.Equal(Resource.Drawable.icon_parked, row.FindViewById<ImageView>(Resource.Id.unit_icon_speed).ResourceId);
+            Assert.Equal("", row.FindViewById<TextView>(Resource.Id.unit_speedvalue).Text);
+
+            Ui.Choose(tabs, "1001", "unitlist_action_controlcenter");
+            Ui.WaitUntil(() => Ui.Top<ControlCentralPage>(tabs) != null, "the control central");
+            Phone.PressBack();
+            Ui.Choose(tabs, "1002", "unitlist_action_buisinessswitch");
+            Ui.WaitUntil(() => Ui.Top<RemotePage>(tabs) != null, "the switch page");
+            Phone.PressBack();
+            Ui.Choose(tabs, "1002", "unitlist_action_showonmap");
+            Ui.WaitUntil(() => Ui.Top<PageMap>(tabs) != null, "the map");
+            Assert.Empty(Phone.Crashes);
+        }
+
+        [Fact]
+        public void TheRowFollowsBatteryAndIgnition()
+        {
+            var page = Ui.Top<PageUnitList>(Ui.LogIn());
+            var driving = Row(page, "1001");
+            Assert.Equal(Resource.Drawable.batt100, driving.FindViewById<ImageView>(Resource.Id.unit_icon_batt).ResourceId);
+            Assert.Equal(Resource.Drawable.icon_speed, driving.FindViewById<ImageView>(Resource.Id.unit_icon_speed).ResourceId);
+            Assert.Equal("62", driving.FindViewById<TextView>(Resource.Id.unit_speedvalue).Text);
+            Assert.Equal(Resource.Drawable.batt0, Row(page, "1003").FindViewById<ImageView>(Resource.Id.unit_icon_batt).ResourceId);
+            var minibus = Row(page, "1004");
+            Assert.Equal(Resource.Drawable.batt_none, minibus.FindViewById<ImageView>(Resource.Id.unit_icon_batt).ResourceId);
+            Assert.Equal("2 " + Ui.T("unitlist_hours"), minibus.FindViewById<TextView>(Resource.Id.unit_timestamp).Text);
+        }
+
+        [Fact]
+        public void TheActionSheetOffersOnlyWhatTheUnitHas()
+        {
+            var tabs = Ui.LogIn();
+            var list = Ui.Top<PageUnitList>(tabs).FindByName<ListViewCommand>("listUnits");
+            Phone.Run(() => list.ItemClickCommand.Execute(Ui.Unit("1004")));
+            Ui.WaitUntil(() => Phone.Dialog != null, "the action sheet");
+            Assert.Equal(new[] { Ui.T("unitlist_action_showonmap"), Ui.T("unitlist_action_buisinessswitch") }, Phone.Dialog.Items);
+            Ui.Press(Ui.T("unitlist_action_cancel"));
+
+            Phone.Run(() => list.ItemClickCommand.Execute(Ui.Unit("1001")));
+            Ui.WaitUntil(() => Phone.Dialog != null, "the action sheet");
+            Assert.Equal(4, Phone.Dialog.Items.Count);
+            Ui.Press(Ui.T("unitlist_action_cancel"));
+        }
+
+        [Fact]
+        public void PullToRefreshReadsTheUnitsAgainAndAllOnMapOpensTheMap()
+        {
+            var tabs = Ui.LogIn();
+            var page = Ui.Top<PageUnitList>(tabs);
+            app.Demo.Units.Single(u => u.Id == "1003").Desc = "Trailer 3b";
+            var list = page.FindByName<ListViewCommand>("listUnits");
+            Phone.Run(() => list.RefreshCommand.Execute(null));
+            Ui.WaitUntil(() => Service.Instance.Units.Any(u => u.Desc == "Trailer 3b") && !list.IsRefreshing, "the new list");
+            app.Demo.Units.Single(u => u.Id == "1003").Desc = "Trailer 3";
+
+            Phone.Run(() => page.ToolbarItems.Single().Command.Execute(page.ToolbarItems.Single().CommandParameter));
+            Ui.WaitUntil(() => Ui.Top<PageMap>(tabs) != null, "the map");
+        }
+
+        [Fact]
+        public void TheNoNetworkWarningShowsWhileTheServerIsAway()
+        {
+            var tabs = Ui.LogIn();
+            var warning = Ui.Top<PageUnitList>(tabs).FindByName<Label>("labelNoNetwork");
+            app.Server.Stop();
+            try
+            {
+                Phone.Run(() => Service.Instance.ForceUpdateUnitList(true));
+                Ui.WaitUntil(() => warning.IsVisible, "the warning");
+            }
+            finally
+            {
+                app.RestartServer();
+            }
+            Phone.Run(() => Service.Instance.ForceUpdateUnitList(true));
+            Ui.WaitUntil(() => !warning.IsVisible, "the warning to go");
+        }
+
+        [Fact]
+        public void TheTabIconsAreTintedWithTheStatusBarColours()
+        {
+            var tabs = Ui.LogIn();
+            var renderer = (Xamarin.Forms.Platform.Android.AppCompat.TabbedPageRenderer)Phone.Run(() => Platform.CreateRendererWithContext(tabs, Phone.CurrentActivity));
+            var settings = new Cyvilio.Droid.Settings();
+            var tint = renderer.BottomNavigationView.ItemIconTintList;
+            Assert.Equal(settings.GetStatusBarSelectedColor().ToAndroid().ToArgb(), tint.GetColorForState(new[] { Android.Resource.Attribute.StateChecked }, 0));
+            Assert.Equal(settings.GetStatusBarDeselectedColor().ToAndroid().ToArgb(), tint.GetColorForState(new int[0], 0));
+        }
+    }
+}
