@@ -58,6 +58,8 @@ namespace Tests
             Assert.True(Phone.Run(() => send.IsEnabled));
 
             Phone.Run(() => ((IButtonController)send).SendClicked());
+            Ui.Press("Annuller");
+            Phone.Run(() => ((IButtonController)send).SendClicked());
             Ui.WaitUntil(() => Phone.Dialog?.EditText != null, "the password popup");
             Phone.Run(() => Phone.Dialog.EditText.Text = "wrong");
             Ui.Press("OK");

@@ -46,6 +46,9 @@ namespace Tests
                 Assert.Equal(expected[marker.Title].Lat.Value, marker.Position.Latitude, 6);
                 Assert.Equal(expected[marker.Title].Lon.Value, marker.Position.Longitude, 6);
             }
+            var region = vm.Map.LastMoveToRegion;
+            Assert.Equal((expected.Values.Min(u => u.Lat.Value) + expected.Values.Max(u => u.Lat.Value)) / 2, region.Center.Latitude, 6);
+            Assert.Equal((expected.Values.Min(u => u.Lon.Value) + expected.Values.Max(u => u.Lon.Value)) / 2, region.Center.Longitude, 6);
             // Blue for the unit the user is registered in, green for ignition on, red otherwise.
             Assert.Equal(240, map.Markers.Single(m => m.Title == "Varebil 1").Icon.Hue);
             Assert.All(map.Markers.Where(m => m.Title != "Varebil 1"), m => Assert.Equal(0, m.Icon.Hue));

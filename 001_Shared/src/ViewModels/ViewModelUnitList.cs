@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
 using Shared.Interfaces;
 using Shared.Model;
 using Shared.Pages;
@@ -18,9 +17,7 @@ namespace Shared.ViewModels
         /// <summary>
         /// Supplied by the page; it must be set before a unit is tapped.
         /// </summary>
-        public delegate Task<string> ShowActionSheetDelegate(string title, string cancel, string destruction, string[] options);
-
-        public ShowActionSheetDelegate ShowActionSheet;
+        public ViewModelRouteLog.ShowActionSheetDelegate ShowActionSheet;
 
         private Command itemClickCommand;
 
