@@ -105,7 +105,13 @@ namespace Tests
             Phone.Dialog.Press(label);
         }
 
-        public static string T(string key) => TranslateExtension.Translate(key);
+        /// <summary>The app's text for the key; a missing text fails the test.</summary>
+        public static string T(string key)
+        {
+            var text = TranslateExtension.Translate(key);
+            Assert.False(string.IsNullOrEmpty(text), "No text for " + key);
+            return text;
+        }
 
         /// <summary>Opens a unit's action sheet in the unit list and picks the choice.</summary>
         public static void Choose(MainTabbedPage tabs, string unitId, string action)

@@ -40,10 +40,6 @@ namespace Shared.Pages.Components
 
         public event EventHandler OnAndroidBatchCommit;
 
-        public CustomMap()
-        {
-        }
-
         public CustomMap(MapSpan mapspan) : base(mapspan)
         {
         }
