@@ -23,15 +23,14 @@ namespace Tests
             this.app = app;
         }
 
-        /// <summary>Opens the map tab once the user's own unit is known and renders the map.</summary>
+        /// <summary>Opens the map tab as a user does; the map's renderer, made by the platform as the tab shows, turns the units' pins into markers.</summary>
         static (ViewModelMap, GoogleMap, PageMap) OpenMap(MainTabbedPage tabs)
         {
             Phone.Run(() => tabs.CurrentPage = tabs.Children[1]);
             var page = Ui.Top<PageMap>(tabs);
             var vm = (ViewModelMap)page.BindingContext;
-            Ui.WaitUntil(() => vm.Map.CurrentUserInUnitID == "1001" && vm.Map.Pins.Count == 4, "the pins");
-            var renderer = (CustomMapRenderer)Phone.Run(() => Platform.CreateRendererWithContext(vm.Map, Phone.CurrentActivity));
-            Ui.WaitUntil(() => renderer.NativeMap != null, "the map to be ready");
+            var renderer = Assert.IsType<CustomMapRenderer>(Phone.Run(() => Platform.GetRenderer(vm.Map)));
+            Ui.WaitUntil(() => renderer.NativeMap?.Markers.Count == 4, "the markers");
             return (vm, renderer.NativeMap, page);
         }
 
@@ -49,7 +48,11 @@ namespace Tests
             var region = vm.Map.LastMoveToRegion;
             Assert.Equal((expected.Values.Min(u => u.Lat.Value) + expected.Values.Max(u => u.Lat.Value)) / 2, region.Center.Latitude, 6);
             Assert.Equal((expected.Values.Min(u => u.Lon.Value) + expected.Values.Max(u => u.Lon.Value)) / 2, region.Center.Longitude, 6);
-            // Blue for the unit the user is registered in, green for ignition on, red otherwise.
+            // Blue for the unit the user is registered in, green for ignition on, red otherwise. The
+            // markers came before the user's unit was known; the next units update marks it.
+            Ui.WaitUntil(() => vm.Map.CurrentUserInUnitID == "1001", "the user's unit");
+            Phone.Run(() => Shared.Services.Service.Instance.ForceUpdateUnitList(true));
+            Ui.WaitUntil(() => map.Markers.Any(m => m.Title == "Varebil 1" && m.Icon.Hue == 240), "the user's unit marked");
             Assert.Equal(240, map.Markers.Single(m => m.Title == "Varebil 1").Icon.Hue);
             Assert.All(map.Markers.Where(m => m.Title != "Varebil 1"), m => Assert.Equal(0, m.Icon.Hue));
 

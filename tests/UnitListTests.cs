@@ -21,14 +21,14 @@ namespace Tests
             this.app = app;
         }
 
-        /// <summary>The row the platform builds for a unit's cell.</summary>
+        /// <summary>The unit's row among the rows the platform made for the unit list.</summary>
         static Android.Views.View Row(PageUnitList page, string unitId) => Phone.Run(() =>
         {
             var list = page.FindByName<ListViewCommand>("listUnits");
-            var unit = Ui.Unit(unitId);
-            var cell = (Cell)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(unit, list).CreateContent();
-            cell.BindingContext = unit;
-            return CellFactory.GetCell(cell, null, null, Phone.CurrentActivity, list);
+            var renderer = (ListViewRenderer)Platform.GetRenderer(list);
+            var units = list.ItemsSource.Cast<Shared.Model.Unit>().ToList();
+            Assert.Equal(units.Count, renderer.ChildCount);
+            return renderer.GetChildAt(units.FindIndex(u => u.Id == unitId));
         });
 
         [Fact]
@@ -129,7 +129,7 @@ namespace Tests
         public void TheTabIconsAreTintedWithTheStatusBarColours()
         {
             var tabs = Ui.LogIn();
-            var renderer = (Xamarin.Forms.Platform.Android.AppCompat.TabbedPageRenderer)Phone.Run(() => Platform.CreateRendererWithContext(tabs, Phone.CurrentActivity));
+            var renderer = (Xamarin.Forms.Platform.Android.AppCompat.TabbedPageRenderer)Phone.Run(() => Platform.GetRenderer(tabs));
             var settings = new Cyvilio.Droid.Settings();
             var tint = renderer.BottomNavigationView.ItemIconTintList;
             Assert.Equal(settings.GetStatusBarSelectedColor().ToAndroid().ToArgb(), tint.GetColorForState(new[] { Android.Resource.Attribute.StateChecked }, 0));

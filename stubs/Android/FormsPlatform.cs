@@ -1,7 +1,8 @@
 // Stands in for the Xamarin.Forms Android platform's start-up: Forms.Init (platform services on
 // the main looper, Application.Properties kept in a file, renderer and dependency registration),
 // the Export attributes, and FormsAppCompatActivity (loads the app, shows its alerts and action
-// sheets as AlertDialogs, keeps the modal stack and sends pages Appearing/Disappearing).
+// sheets as AlertDialogs, keeps the modal stack, sends pages Appearing/Disappearing and renders
+// each page that appears).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -322,6 +323,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (!(page is IPageContainer<Page>))
                 Phone.Write($"page: {page.GetType().Name} \"{page.Title}\"");
+            Platform.RenderShown(page, Forms.Context);
         }
 
         void ContainerPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -1,10 +1,15 @@
 // Stands in for the Xamarin.Forms Android renderers: the base classes the app's renderers derive
 // from, the defaults registered for Forms types, the image source handlers, ToAndroid, the
-// AppCompat TabbedPageRenderer and Xamarin.Forms.Maps.Android's MapRenderer. A renderer is
-// created for an element as the platform does (Platform.CreateRendererWithContext,
-// CellFactory.GetCell); its native views are stand-ins and nothing is drawn.
+// AppCompat TabbedPageRenderer, a ListView renderer holding a row per item, and
+// Xamarin.Forms.Maps.Android's MapRenderer. When a page appears, the platform creates the
+// renderer of each of its elements (Platform.CreateRendererWithContext, CellFactory.GetCell) and
+// keeps it (Platform.GetRenderer); their native views are stand-ins and nothing is drawn.
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -32,6 +37,7 @@ using MapRenderer = Xamarin.Forms.Maps.Android.MapRenderer;
 [assembly: ExportRenderer(typeof(Picker), typeof(PickerRenderer))]
 [assembly: ExportRenderer(typeof(Xamarin.Forms.Button), typeof(ButtonRenderer))]
 [assembly: ExportRenderer(typeof(TabbedPage), typeof(TabbedPageRenderer))]
+[assembly: ExportRenderer(typeof(ListView), typeof(ListViewRenderer))]
 [assembly: ExportRenderer(typeof(Map), typeof(MapRenderer))]
 [assembly: ExportCell(typeof(Cell), typeof(CellRenderer))]
 [assembly: ExportCell(typeof(ViewCell), typeof(ViewCellRenderer))]
@@ -63,6 +69,30 @@ namespace Xamarin.Forms.Platform.Android
 
     public static class Platform
     {
+        static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+
+        /// <summary>The renderer the platform made for the element, or null.</summary>
+        public static IVisualElementRenderer GetRenderer(VisualElement element) =>
+            renderers.TryGetValue(element, out var renderer) ? renderer : null;
+
+        /// <summary>For a page the screen shows: its tabbed page's renderer, and one for each of its views that has none yet.</summary>
+        internal static void RenderShown(Page page, AContext context)
+        {
+            for (var parent = page.Parent; parent != null; parent = parent.Parent)
+                if (parent is TabbedPage tabs)
+                    Render(tabs, context);
+            Render(page, context);
+        }
+
+        static void Render(VisualElement element, AContext context)
+        {
+            if (GetRenderer(element) == null)
+                renderers.Add(element, CreateRendererWithContext(element, context));
+            foreach (var child in ((IElementController)element).LogicalChildren.OfType<VisualElement>())
+                if (!(child is Page))
+                    Render(child, context);
+        }
+
         /// <summary>The registered renderer for the element's type (or its nearest base), handed the element.</summary>
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, AContext context)
         {
@@ -196,6 +226,49 @@ namespace Xamarin.Forms.Platform.Android
         protected override AButton CreateNativeControl() => new AButton(Context);
 
         private protected override void UpdateNativeControl() => Control.Text = Element.Text ?? "";
+    }
+
+    /// <summary>Holds one row per item as its child views, made through CellFactory as the platform's list adapter does, and made again when the items change.</summary>
+    public class ListViewRenderer(AContext context) : VisualElementRenderer<ListView>(context)
+    {
+        ITemplatedItemsList<Cell> items;
+
+        private protected override void ElementSet()
+        {
+            if (items != null)
+            {
+                items.CollectionChanged -= ItemsChanged;
+                items.GroupedCollectionChanged -= ItemsChanged;
+            }
+            items = ((ITemplatedItemsView<Cell>)Element)?.TemplatedItems;
+            if (items == null)
+                return;
+            items.CollectionChanged += ItemsChanged;
+            items.GroupedCollectionChanged += ItemsChanged;
+            MakeRows();
+        }
+
+        void ItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => MakeRows();
+
+        /// <summary>A grouped list has each group's header row, then its items' rows.</summary>
+        void MakeRows()
+        {
+            while (ChildCount > 0)
+                RemoveView(GetChildAt(0));
+            var cells = new List<Cell>();
+            if (Element.IsGroupingEnabled)
+                for (var i = 0; i < items.Count; i++)
+                {
+                    var group = items.GetGroup(i);
+                    cells.Add(group.HeaderContent);
+                    cells.AddRange(group);
+                }
+            else
+                cells.AddRange(items);
+            foreach (var cell in cells)
+                if (CellFactory.GetCell(cell, null, this, Context, Element) is AView row)
+                    AddView(row);
+        }
     }
 
     public class CellRenderer : IRegisterable
