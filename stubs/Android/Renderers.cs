@@ -8,9 +8,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Gms.Maps;
@@ -235,14 +235,7 @@ namespace Xamarin.Forms.Platform.Android
 
         private protected override void ElementSet()
         {
-            if (items != null)
-            {
-                items.CollectionChanged -= ItemsChanged;
-                items.GroupedCollectionChanged -= ItemsChanged;
-            }
-            items = ((ITemplatedItemsView<Cell>)Element)?.TemplatedItems;
-            if (items == null)
-                return;
+            items = ((ITemplatedItemsView<Cell>)Element).TemplatedItems;
             items.CollectionChanged += ItemsChanged;
             items.GroupedCollectionChanged += ItemsChanged;
             MakeRows();
