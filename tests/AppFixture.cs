@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Activity = Android.App.Activity;
 using Android.StandIn;
@@ -42,6 +43,41 @@ namespace Tests
         }
 
         public TrackingServer.User Demo => Server.Users.Single(u => u.Name == "demo");
+
+        /// <summary>Runs the action while a failing server answers on the port (HTTP 500, an error page); then a fresh server.</summary>
+        public void WhileFailing(Action action)
+        {
+            Server.Stop();
+            var failing = new HttpListener();
+            failing.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+            failing.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var response = failing.GetContext().Response;
+                        response.StatusCode = 500;
+                        var page = Encoding.UTF8.GetBytes("<html><body>Server Error</body></html>");
+                        response.OutputStream.Write(page, 0, page.Length);
+                        response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                failing.Close();
+                Server = TrackingServer.Server.Start(Port);
+            }
+        }
 
         public void Dispose() => Server.Stop();
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using Android.StandIn;
+using Android.Text;
 using Shared.Pages;
 using Xamarin.Forms;
 using Xunit;
@@ -36,6 +37,7 @@ namespace Tests
 
             Phone.Run(() => ((IButtonController)send).SendClicked());
             Ui.WaitUntil(() => Phone.Dialog?.EditText != null, "the password popup");
+            Assert.Equal(InputTypes.ClassText | InputTypes.TextVariationPassword, Phone.Dialog.EditText.InputType);
             Phone.Run(() => Phone.Dialog.EditText.Text = "demo123");
             Ui.Press("OK");
             Ui.WaitUntil(() => Phone.Dialog?.Title == Ui.T("controlcentral_dialog_success"), "the success alert");
@@ -67,6 +69,23 @@ namespace Tests
             Ui.Press("OK");
             Assert.Empty(app.Server.Suspensions);
             Assert.True(Phone.Run(() => send.IsEnabled));
+
+            // No answer from the server is an error, not a crash.
+            app.Server.Stop();
+            try
+            {
+                Phone.Run(() => ((IButtonController)send).SendClicked());
+                Ui.WaitUntil(() => Phone.Dialog?.EditText != null, "the password popup");
+                Phone.Run(() => Phone.Dialog.EditText.Text = "demo123");
+                Ui.Press("OK");
+                Ui.WaitUntil(() => Phone.Dialog?.Title == Ui.T("controlcentral_dialog_error"), "the error alert");
+                Ui.Press("OK");
+                Assert.Empty(Phone.Crashes);
+            }
+            finally
+            {
+                app.RestartServer();
+            }
         }
     }
 }

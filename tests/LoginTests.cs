@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Android.StandIn;
 using Shared.Pages;
@@ -62,6 +63,23 @@ namespace Tests
             finally
             {
                 app.RestartServer();
+            }
+        }
+
+        [Fact]
+        public void StartsOnAPhoneWhoseLocaleHasAScript()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("sr-Latn-RS");
+            try
+            {
+                Ui.StartApp();
+                Assert.IsType<PageSettings>(Ui.SettingsPage());
+                Assert.Empty(Phone.Crashes);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
             }
         }
 

@@ -1,10 +1,12 @@
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Android.Gms.Maps;
 using Android.StandIn;
 using Pelravel.Droid.Renderer;
 using Shared.Pages;
+using Shared.Services;
 using Shared.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -60,6 +62,9 @@ namespace Tests
             Ui.WaitUntil(() => Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() is RouteSelectPage, "the route picker");
             var routes = (ViewModelRoutes)Application.Current.MainPage.Navigation.ModalStack.Last().BindingContext;
             Assert.Equal(new[] { Ui.T("select_no_route"), "Rute Nord", "Rute Vest" }, routes.Routes.Select(r => r.Name));
+            app.Demo.Routes.Add(new TrackingServer.Route { Id = 3, Name = "Rute Syd", Kml = app.Demo.Routes[0].Kml });
+            Phone.Run(() => routes.RefreshCommand.Execute(null));
+            Ui.WaitUntil(() => routes.Routes.Select(r => r.Name).SequenceEqual(new[] { Ui.T("select_no_route"), "Rute Nord", "Rute Vest", "Rute Syd" }), "the new route");
             Phone.Run(() => routes.ItemClickedCommand.Execute(routes.Routes[2]));
             Ui.WaitUntil(() => map.Polylines.Count == 1, "the route");
             XNamespace kml = "http://earth.google.com/kml/2.1";
@@ -74,6 +79,35 @@ namespace Tests
             Phone.Run(() => routes.ItemClickedCommand.Execute(routes.Routes[0]));
             Ui.WaitUntil(() => map.Polylines.Count == 0, "the route to go");
             Assert.Empty(Phone.Crashes);
+            app.RestartServer();
+        }
+
+        [Fact]
+        public async Task ARouteChosenBeforeTheMapIsReadyIsDrawnOnceItIs()
+        {
+            var tabs = Ui.LogIn();
+            var route = Phone.Run(() => Service.Instance.Routes.First());
+            await Task.Run(() => Service.Instance.GetKLM(route));
+            var vm = Phone.Run(() => (ViewModelMap)((NavigationPage)tabs.Children[1]).CurrentPage.BindingContext);
+            Phone.Run(() =>
+            {
+                tabs.CurrentPage = tabs.Children[1];
+                vm.Map.ShowRoute = route;
+            });
+            var renderer = (CustomMapRenderer)Phone.Run(() => Platform.GetRenderer(vm.Map));
+            Ui.WaitUntil(() => renderer.NativeMap?.Polylines.Count == 1, "the route");
+        }
+
+        [Fact]
+        public void LoggingInAgainLeavesTheOldMapAlone()
+        {
+            var oldMap = OpenMap(Ui.LogIn()).Item2;
+            var map = OpenMap(Ui.LogIn()).Item2;
+            var oldMarkers = oldMap.Markers.ToList();
+            var marker = map.Markers[0];
+            Phone.Run(() => Service.Instance.ForceUpdateUnitList(true));
+            Ui.WaitUntil(() => !map.Markers.Contains(marker), "the new map's markers");
+            Assert.Equal(oldMarkers, oldMap.Markers);
         }
 
         [Fact]

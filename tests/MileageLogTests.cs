@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Android.StandIn;
+using Android.Text;
 using Shared.Daos;
 using Shared.Model;
 using Shared.Pages;
@@ -41,9 +42,9 @@ namespace Tests
         public void ListsTheTripsOfTheLastTwoWeeksByDayAndChangesTypeAndComment()
         {
             var (page, vm) = Open(Ui.LogIn());
-            var first = DateTime.Now.AddDays(-14).ToUniversalTime().Date;
+            var first = DateTime.Now.AddDays(-14).Date;
             var expected = app.Demo.Units.Single(u => u.Id == "1001").Trips
-                .Where(t => t.Start.Time.Value.ToUniversalTime().Date >= first)
+                .Where(t => t.Start.Time.Value.Date >= first)
                 .OrderByDescending(t => t.Start.Time)
                 .GroupBy(t => (DateTime.Now.Date - t.Start.Time.Value.Date).Days switch { 0 => Ui.T("routelog_today"), 1 => Ui.T("routelog_yesterday"), _ => t.Start.Time.Value.ToString("D") });
             Assert.Equal(expected.Select(g => (g.Key, string.Join(",", g.Select(t => t.RouteId)))),
@@ -58,6 +59,7 @@ namespace Tests
 
             Choose(page, trip, "drivingloglist_edit_comment");
             Ui.WaitUntil(() => Phone.Dialog?.EditText != null, "the comment popup");
+            Assert.Equal(InputTypes.ClassText | InputTypes.TextVariationPassword, Phone.Dialog.EditText.InputType);
             Phone.Run(() => Phone.Dialog.EditText.Text = "Kørsel til lager");
             Ui.Press(Ui.T("drivingloglist_action_save"));
             Ui.WaitUntil(() => trip.Comment == "Kørsel til lager", "the new comment");
@@ -78,6 +80,42 @@ namespace Tests
             });
             Ui.WaitUntil(() => vm.RoutesGrouped.Count == 1 && vm.RoutesGrouped[0].Key == Ui.T("routelog_noresult"), "the no-result group");
             Assert.Empty(vm.RoutesGrouped[0]);
+
+            // A failing server is no empty result: the list is left empty, without the no-result group.
+            app.WhileFailing(() =>
+            {
+                Phone.Run(() => ((IButtonController)page.FindByName<Button>("buttonSearch")).SendClicked());
+                Ui.WaitUntil(() => vm.RoutesGrouped.Count == 0 && !vm.IsRefreshing, "the empty list");
+            });
+        }
+
+        [Fact]
+        public void ADayPickedAheadOfUtcListsThatDaysTrips()
+        {
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                app.RestartServer();
+                var (page, vm) = Open(Ui.LogIn());
+                var trips = app.Demo.Units.Single(u => u.Id == "1001").Trips;
+                var day = trips.Single(t => t.RouteId == "5004").Start.Time.Value.Date;
+                Phone.Run(() =>
+                {
+                    page.FindByName<DatePicker>("pickerStart").Date = day;
+                    page.FindByName<DatePicker>("pickerEnd").Date = day;
+                    ((IButtonController)page.FindByName<Button>("buttonSearch")).SendClicked();
+                });
+                var expected = string.Join(",", trips.Where(t => t.Start.Time.Value.Date == day).Select(t => t.RouteId).OrderBy(id => id));
+                Ui.WaitUntil(() => string.Join(",", vm.RoutesGrouped.SelectMany(g => g).Select(t => t.RouteId).OrderBy(id => id)) == expected, "the day's trips");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+                app.RestartServer();
+            }
         }
 
         [Fact]

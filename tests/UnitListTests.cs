@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Android.StandIn;
 using Android.Widget;
@@ -73,6 +74,14 @@ namespace Tests
             var minibus = Row(page, "1004");
             Assert.Equal(Resource.Drawable.batt_none, minibus.FindViewById<ImageView>(Resource.Id.unit_icon_batt).ResourceId);
             Assert.Equal("2 " + Ui.T("unitlist_hours"), minibus.FindViewById<TextView>(Resource.Id.unit_timestamp).Text);
+
+            // The unit's cell passes on the unit's changes under "Unit."-names.
+            var list = page.FindByName<ListViewCommand>("listUnits");
+            var cell = Phone.Run(() => ((ITemplatedItemsView<Cell>)list).TemplatedItems.OfType<NativeCell>().Single(c => c.Unit.Id == "1002"));
+            var changes = new List<string>();
+            cell.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+            Phone.Run(() => cell.Unit.Driver = "Ole Berg");
+            Assert.Contains("Unit.Driver", changes);
         }
 
         [Fact]
@@ -107,20 +116,34 @@ namespace Tests
         }
 
         [Fact]
-        public void TheNoNetworkWarningShowsWhileTheServerIsAway()
+        public void TheNoNetworkWarningShowsAndTheUnitsStayWhileTheServerIsAwayOrFails()
         {
             var tabs = Ui.LogIn();
-            var warning = Ui.Top<PageUnitList>(tabs).FindByName<Label>("labelNoNetwork");
+            var page = Ui.Top<PageUnitList>(tabs);
+            var warning = page.FindByName<Label>("labelNoNetwork");
+            var list = page.FindByName<ListViewCommand>("listUnits");
             app.Server.Stop();
             try
             {
-                Phone.Run(() => Service.Instance.ForceUpdateUnitList(true));
-                Ui.WaitUntil(() => warning.IsVisible, "the warning");
+                Phone.Run(() => list.RefreshCommand.Execute(null));
+                Ui.WaitUntil(() => warning.IsVisible && !list.IsRefreshing, "the warning");
+                Assert.Equal(app.Demo.Units.Count, Phone.Run(() => Service.Instance.Units.Count));
             }
             finally
             {
                 app.RestartServer();
             }
+            Phone.Run(() => Service.Instance.ForceUpdateUnitList(true));
+            Ui.WaitUntil(() => !warning.IsVisible, "the warning to go");
+
+            app.WhileFailing(() =>
+            {
+                Phone.Run(() => list.RefreshCommand.Execute(null));
+                Ui.WaitUntil(() => !list.IsRefreshing, "the refresh to end");
+                Assert.True(Phone.Run(() => warning.IsVisible));
+                Assert.Equal(app.Demo.Units.Count, Phone.Run(() => Service.Instance.Units.Count));
+                Assert.False(System.Threading.Tasks.Task.Run(() => Service.Instance.GetRoutes()).Result);
+            });
             Phone.Run(() => Service.Instance.ForceUpdateUnitList(true));
             Ui.WaitUntil(() => !warning.IsVisible, "the warning to go");
         }

@@ -7,9 +7,9 @@ namespace Cyvilio.Droid
     {
         public System.Globalization.CultureInfo GetCurrentCultureInfo()
         {
-            // Java locale strings use an underscore, as in en_US, while .NET culture names need a
-            // hyphen, as in en-US.
-            return new System.Globalization.CultureInfo(Locale.Default.ToString().Replace("_", "-"));
+            // The locale's BCP 47 tag, as in en-US or sr-Latn-RS, is the name .NET cultures use;
+            // Java's own string (en_US, sr_RS_#Latn) is not.
+            return new System.Globalization.CultureInfo(Locale.Default.ToLanguageTag());
         }
     }
 }

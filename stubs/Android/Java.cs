@@ -3,6 +3,7 @@
 // Class is the CLR type, and its declared Java members are never found.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 
 namespace Java.Lang
@@ -105,9 +106,9 @@ namespace Java.Lang.Reflect
 
 namespace Java.Util
 {
-    public sealed class Locale(string language, string country) : Java.Lang.Object
+    public sealed class Locale(string language, string country, string script = "") : Java.Lang.Object
     {
-        /// <summary>The device's locale: the process culture ("da_DK"); invariant gives en_US.</summary>
+        /// <summary>The device's locale: the process culture ("da_DK", "sr_RS_#Latn"); invariant gives en_US.</summary>
         public static Locale Default
         {
             get
@@ -116,10 +117,17 @@ namespace Java.Util
                 if (name.Length == 0)
                     return new Locale("en", "US");
                 var parts = name.Split('-');
-                return new Locale(parts[0], parts.Length > 1 ? parts[parts.Length - 1] : "");
+                var script = parts.Length > 1 && parts[1].Length == 4 ? parts[1] : "";
+                var country = parts.Length > (script.Length == 0 ? 1 : 2) ? parts[parts.Length - 1] : "";
+                return new Locale(parts[0], country, script);
             }
         }
 
-        public override string ToString() => country.Length == 0 ? language : language + "_" + country;
+        /// <summary>As Java writes it: language_COUNTRY, with _#Script after them when there is a script.</summary>
+        public override string ToString() =>
+            script.Length == 0 ? (country.Length == 0 ? language : language + "_" + country) : language + "_" + country + "_#" + script;
+
+        /// <summary>The BCP 47 tag: language-Script-COUNTRY.</summary>
+        public string ToLanguageTag() => string.Join("-", new[] { language, script, country }.Where(p => p.Length > 0));
     }
 }

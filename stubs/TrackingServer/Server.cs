@@ -118,10 +118,10 @@ namespace TrackingServer
                     Suspensions.Add(new Suspension { User = user.Name, UnitId = unit.Id, Minutes = int.Parse(q["minutes"]), Comment = q["comment"], Time = DateTime.Now });
                     return Error(0, "");
                 case "routes":
-                    // begin and end are UTC dates, both days included.
+                    // begin and end are the user's days, as the trips' local times have them, both included.
                     var begin = DateTime.ParseExact(q["begin"], "yyyyMMdd", CultureInfo.InvariantCulture);
                     var end = DateTime.ParseExact(q["end"], "yyyyMMdd", CultureInfo.InvariantCulture);
-                    var trips = unit.Trips.Where(t => t.Start.Time.Value.ToUniversalTime().Date >= begin && t.Start.Time.Value.ToUniversalTime().Date <= end)
+                    var trips = unit.Trips.Where(t => t.Start.Time.Value.Date >= begin && t.Start.Time.Value.Date <= end)
                         .OrderBy(t => t.Start.Time).ToList();
                     return Result(trips.Select((t, i) => new XElement("Route", El("No", i + 1), El("RouteID", t.RouteId), El("TripMeters", t.Meters),
                         El("Type", t.Type), El("Comment", t.Comment), El("Driver", t.Driver), PlaceXml("Start", t.Start), PlaceXml("Stop", t.Stop))));

@@ -152,20 +152,21 @@ namespace Shared.Daos {
 				throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_EMPTYRESPONSE, "Empty response", null, (int)reply.StatusCode, reply.ErrorMessage);
 			}
 
-			var errorcode = GetErrorCode(reply.Reply);
-			if (errorcode != 0) {
-				throw new Service.ResponseException((Service.ResponseExceptionCode)errorcode, "DaoHTTP.GetUnitList Response contains XML error from server", null, (int)reply.StatusCode, reply.ErrorMessage);
-			}
-
 			try {
-				foreach (var unit in ParseUnitXML(reply.Reply)) {
-					resultList.Add(unit);
+				var errorcode = GetErrorCode(reply.Reply);
+				if (errorcode != 0) {
+					throw new Service.ResponseException((Service.ResponseExceptionCode)errorcode, "DaoHTTP.GetUnitList Response contains XML error from server", null, (int)reply.StatusCode, reply.ErrorMessage);
 				}
 
 				if (reply.StatusCode != HttpStatusCode.OK) {
 					throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_HTTPSTATUSCODE, "DaoHTTP.GetUnitList Server Responden with StatusCode != 200 (OK)", null, (int)reply.StatusCode, reply.ErrorMessage);
 				}
-			} catch (Exception) {
+
+				foreach (var unit in ParseUnitXML(reply.Reply).ToList()) {
+					resultList.Add(unit);
+				}
+			} catch (Exception e) when (!(e is Service.ResponseException)) {
+				throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_UNKNOWN, "DaoHTTP.GetUnitList Response could not be read", e, (int)reply.StatusCode, reply.ErrorMessage);
 			}
 		}
 
@@ -325,8 +326,8 @@ namespace Shared.Daos {
 		/// <param name="begindate">Begindate.</param>
 		/// <param name="enddate">Enddate.</param>
 		private static string BuildRouteLogUrl(string username, string password, string unitid, DateTime begindate, DateTime enddate) {
-			var bdate = begindate.ToUniversalTime().ToString("yyyyMMdd"); // ISO 8601 -> https://de.wikipedia.org/wiki/ISO_8601
-			var edate = enddate.ToUniversalTime().ToString("yyyyMMdd"); // ISO 8601 -> https://de.wikipedia.org/wiki/ISO_8601
+			var bdate = begindate.ToString("yyyyMMdd"); // ISO 8601 -> https://de.wikipedia.org/wiki/ISO_8601
+			var edate = enddate.ToString("yyyyMMdd"); // ISO 8601 -> https://de.wikipedia.org/wiki/ISO_8601
 
 			return DOMAIN_NAME + string.Format(ROUTELOG_LIST, EscapeQueryValue(username), EscapeQueryValue(password), EscapeQueryValue(unitid), bdate, edate);
 		}
@@ -344,20 +345,21 @@ namespace Shared.Daos {
 				throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_EMPTYRESPONSE, "DaoRouteLog.GetRouteLog empty response from server", null);
 			}
 
-			var errorcode = GetErrorCode(reply.Reply);
-			if (errorcode != 0) {
-				throw new Service.ResponseException((Service.ResponseExceptionCode)errorcode, "DaoRouteLog.GetRouteLog Response contains XML error from server", null);
-			}
-
 			try {
-				foreach (var log in ParseUnitLogXML(reply.Reply)) {
-					resultList.Add(log);
+				var errorcode = GetErrorCode(reply.Reply);
+				if (errorcode != 0) {
+					throw new Service.ResponseException((Service.ResponseExceptionCode)errorcode, "DaoRouteLog.GetRouteLog Response contains XML error from server", null);
 				}
 
 				if (reply.StatusCode != HttpStatusCode.OK) {
 					throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_HTTPSTATUSCODE, "DaoHTTP.GetRouteLog Server Responden with StatusCode != 200 (OK)", null);
 				}
-			} catch (Exception) {
+
+				foreach (var log in ParseUnitLogXML(reply.Reply).ToList()) {
+					resultList.Add(log);
+				}
+			} catch (Exception e) when (!(e is Service.ResponseException)) {
+				throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_UNKNOWN, "DaoRouteLog.GetRouteLog Response could not be read", e);
 			}
 		}
 
@@ -423,20 +425,21 @@ namespace Shared.Daos {
 				throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_EMPTYRESPONSE, "DaoRouteLog.GetRoutes empty response from server", null);
 			}
 
-			var errorcode = GetErrorCode(reply.Reply);
-			if (errorcode != 0) {
-				throw new Service.ResponseException((Service.ResponseExceptionCode)errorcode, "DaoRouteLog.GetRoutes Response contains XML error from server", null);
-			}
-
 			try {
-				foreach (var route in ParseRoutesXML(reply.Reply)) {
-					resultList.Add(route);
+				var errorcode = GetErrorCode(reply.Reply);
+				if (errorcode != 0) {
+					throw new Service.ResponseException((Service.ResponseExceptionCode)errorcode, "DaoRouteLog.GetRoutes Response contains XML error from server", null);
 				}
 
 				if (reply.StatusCode != HttpStatusCode.OK) {
 					throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_HTTPSTATUSCODE, "DaoHTTP.GetRouteLog Server Responden with StatusCode != 200 (OK)", null);
 				}
-			} catch (Exception) {
+
+				foreach (var route in ParseRoutesXML(reply.Reply).ToList()) {
+					resultList.Add(route);
+				}
+			} catch (Exception e) when (!(e is Service.ResponseException)) {
+				throw new Service.ResponseException(Service.ResponseExceptionCode.ERROR_UNKNOWN, "DaoRouteLog.GetRoutes Response could not be read", e);
 			}
 		}
 
@@ -546,7 +549,7 @@ namespace Shared.Daos {
 
 						string idRawString = (string)elemUnit.Element("ID");
 						string nameString = (string)elemUnit.Element("Name");
-						string timestamp = (string)elemUnit.Element("Name");
+						string timestamp = (string)elemUnit.Element("Timestamp");
 
 						Int32 id;
 
@@ -827,6 +830,11 @@ namespace Shared.Daos {
 			string ErrorCodeRawString = "";
 			string ErrorTextRawString = "";
 
+			// No reply (a timeout or no network) has no error element to read.
+			if (string.IsNullOrWhiteSpace(xmlcontent)) {
+				return new PelravelError { Header = ErrorHeaderRawString, Code = -1, Text = ErrorTextRawString };
+			}
+
 			XmlReader xmlreader = XmlReader.Create(new StringReader(xmlcontent), new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse, XmlResolver = null });
 
 			xmlreader.MoveToContent();
@@ -1061,7 +1069,8 @@ namespace Shared.Daos {
 			string colorraw = (string)linestylexelem.Element("{http://earth.google.com/kml/2.1}color");
 			string widthraw = (string)linestylexelem.Element("{http://earth.google.com/kml/2.1}width");
 
-			Color c = Color.FromHex(colorraw);
+			// KML writes the colour as aabbggrr; FromHex reads aarrggbb.
+			Color c = Color.FromHex(colorraw.Substring(0, 2) + colorraw.Substring(6, 2) + colorraw.Substring(4, 2) + colorraw.Substring(2, 2));
 			int width = 1;
 
 			if (!int.TryParse(widthraw, out width)) {

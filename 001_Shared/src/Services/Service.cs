@@ -260,6 +260,7 @@ namespace Shared.Services
             catch (ResponseException)
             {
                 OnNetworkAccess(false);
+                throw;
             }
         }
 
@@ -287,16 +288,18 @@ namespace Shared.Services
                     {
 
                         List<Unit> tmp = new List<Unit>();
-                        await GetUnitList(tmp);
+                        bool updated = await GetUnitList(tmp);
 
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            lock (UnitsLock)
-                            {
-                                Units.Clear();
-                                foreach (Unit unit in tmp)
-                                    Units.Add(unit);
-                            }
+                            // A failed reload keeps the units shown; the refresh still ends.
+                            if (updated)
+                                lock (UnitsLock)
+                                {
+                                    Units.Clear();
+                                    foreach (Unit unit in tmp)
+                                        Units.Add(unit);
+                                }
 
 
                             OnUnitsListRecreatedUpdated?.Invoke(this, new EventArgs());
@@ -406,7 +409,7 @@ namespace Shared.Services
                 }
                 catch (Exception e)
                 {
-                    route.KML = "";
+                    // KML stays unset, so the route is fetched again the next time it is chosen.
                 }
             }
             return route.KML;

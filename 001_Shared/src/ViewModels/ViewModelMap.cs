@@ -120,7 +120,8 @@ namespace Shared.ViewModels
             HasRoutes = Service.Instance.Routes.Count > 0;
 
             // Service updates use centerMap = false, so pins are redrawn without moving the map.
-            Service.Instance.UnitsUpdated += Units_Updated;
+            // The service holds only the newest map's handler, so a replaced map is let go.
+            Service.Instance.UnitsUpdated = Units_Updated;
 
         }
 

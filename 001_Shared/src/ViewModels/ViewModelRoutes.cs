@@ -74,9 +74,12 @@ namespace Shared.ViewModels
                 return;
 
             IsRefreshing = true;
-            // The list shown here is built once in the constructor, so this reload does not change
-            // Routes.
+            // The reloaded routes replace those shown, behind the no-route entry.
             await Services.Service.Instance.GetRoutes();
+            while (routes.Count > 1)
+                routes.RemoveAt(1);
+            foreach (Route r in Services.Service.Instance.Routes)
+                routes.Add(new RouteWrapper(r, r.Name));
             IsRefreshing = false;
         }
 

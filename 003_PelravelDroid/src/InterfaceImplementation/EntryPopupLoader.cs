@@ -27,7 +27,7 @@ namespace Pelravel.Droid.InterfaceImplementation
             var edit = new EditText(Xamarin.Forms.Forms.Context)
             {
                 Text = popup.Text,
-                InputType = Android.Text.InputTypes.TextVariationPassword
+                InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword
             };
             alert.SetView(edit);
             alert.SetTitle(popup.Title);

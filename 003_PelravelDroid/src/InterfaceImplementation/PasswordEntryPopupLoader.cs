@@ -26,7 +26,7 @@ namespace Pelravel.Droid.InterfaceImplementation
             var edit = new EditText(Xamarin.Forms.Forms.Context)
             {
                 Text = popup.Text,
-                InputType = Android.Text.InputTypes.TextVariationPassword
+                InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword
             };
             alert.SetView(edit);
             alert.SetTitle(popup.Title);
@@ -41,9 +41,7 @@ namespace Pelravel.Droid.InterfaceImplementation
 
             alert.SetNegativeButton("Annuller", (senderAlert, args) =>
             {
-                // The Button value reported here is "Annuler", which differs from the displayed
-                // label "Annuller". Callers must compare against the reported string.
-                popup.OnPopupClosed(new EntryPopupClosedArgs() { Button = "Annuler", Text = edit.Text });
+                popup.OnPopupClosed(new EntryPopupClosedArgs() { Button = "Annuller", Text = edit.Text });
             });
 
             alert.Show();

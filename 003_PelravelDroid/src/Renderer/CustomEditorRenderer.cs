@@ -35,9 +35,13 @@ namespace Pelravel.Droid.Renderer
                         customEditor.PlaceholderColor.ToAndroid().ToArgb()}));
             }
 
-            // Subscribed on every element change, so each call adds another handler to the
-            // control.
-            Control.FocusChange += Control_FocusChange;
+            // Subscribed once per control, and only while there is an element.
+            if (Control != null)
+            {
+                Control.FocusChange -= Control_FocusChange;
+                if (e.NewElement != null)
+                    Control.FocusChange += Control_FocusChange;
+            }
         }
 
         private void Control_FocusChange(object sender, Android.Views.View.FocusChangeEventArgs e)

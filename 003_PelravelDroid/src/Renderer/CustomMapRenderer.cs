@@ -62,6 +62,7 @@ namespace Pelravel.Droid.Renderer
             {
                 //Unsubscribe
                 (e.OldElement as Xamarin.Forms.BindableObject).PropertyChanged -= OldElement_PropertyChanged;
+                ((CustomMap)e.OldElement).OnAndroidBatchCommit -= FormsMap_OnAndroidBatchCommit;
             }
             if (e.NewElement != null)
             {
@@ -71,11 +72,20 @@ namespace Pelravel.Droid.Renderer
                 ((BindableObject)formsMap).PropertyChanged += this.OldElement_PropertyChanged;
 
                 // A batch commit from the shared map triggers a full redraw of markers and route.
-                formsMap.OnAndroidBatchCommit += (s, el) =>
-                {
-                    RepopulateMap();
-                };
+                formsMap.OnAndroidBatchCommit += FormsMap_OnAndroidBatchCommit;
             }
+        }
+
+        private void FormsMap_OnAndroidBatchCommit(object sender, EventArgs e)
+        {
+            RepopulateMap();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && formsMap != null)
+                formsMap.OnAndroidBatchCommit -= FormsMap_OnAndroidBatchCommit;
+            base.Dispose(disposing);
         }
 
         #region repetitive but needed code
@@ -85,10 +95,11 @@ namespace Pelravel.Droid.Renderer
             base.OnMapReady(map);
             this.map = map;
             map.UiSettings.MapToolbarEnabled = false;
+            // Clearing the listener before MarkerClick is subscribed leaves that event as the only
+            // click handling; the event itself is carried by the listener.
+            map.SetOnMarkerClickListener (null);
             map.MarkerClick += HandleMarkerClick;
             map.InfoWindowClick += HandleInfoWindowClick;
-            // Clearing the listener here leaves the MarkerClick event as the only click handling.
-            map.SetOnMarkerClickListener (null);
             map.UiSettings.CompassEnabled = false;
 
             map.SetInfoWindowAdapter(this);
@@ -140,7 +151,8 @@ namespace Pelravel.Droid.Renderer
         /// </summary>
         private void AddRoute(Shared.Model.Route route)
         {
-            if (route != null) {
+            // Before the map is ready nothing is drawn; OnMapReady draws the selected route.
+            if (route != null && map != null) {
                 polylineOptions = new PolylineOptions();
                 var firstLine = route.Lines.FirstOrDefault ();
                 if (firstLine != null) {

@@ -97,7 +97,11 @@ namespace Pelravel.Droid.Renderer
             txtSpeed = view.FindViewById<TextView>(Resource.Id.unit_speedvalue);
             imgSpeed = view.FindViewById<ImageView>(Resource.Id.unit_icon_speed);
 
-
+            // A cell without a unit has nothing to show.
+            if (unit == null)
+            {
+                return view;
+            }
 
             // Load Text into Text fields
             txtUnit.Text = unit.Desc;

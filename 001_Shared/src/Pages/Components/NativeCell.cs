@@ -11,21 +11,22 @@ namespace Shared.Pages.Components
     public class NativeCell : ViewCell 
 	{   
 		public static readonly BindableProperty UnitProperty =
-			BindableProperty.Create("Unit", typeof(Shared.Model.Unit), typeof(NativeCell));
+			BindableProperty.Create("Unit", typeof(Shared.Model.Unit), typeof(NativeCell), propertyChanged: UnitChanged);
 		
 		public Shared.Model.Unit Unit
 		{
 			get => (Shared.Model.Unit)this.GetValue(UnitProperty);
-			set
-			{
-				// Detach from the previous unit before replacing it, so an old unit no longer
-				// raises notifications through this cell.
-				if(Unit != null)
-					Unit.PropertyChanged -= UnitPropertyChanged;
-				this.SetValue(UnitProperty, value);
-				if(value != null)
-					value.PropertyChanged += UnitPropertyChanged;
-			}
+			set => this.SetValue(UnitProperty, value);
+		}
+		static void UnitChanged(BindableObject bindable, object oldValue, object newValue)
+		{
+			// Runs however the unit is set, a binding included. Detach from the previous unit
+			// first, so an old unit no longer raises notifications through this cell.
+			var cell = (NativeCell)bindable;
+			if(oldValue is Shared.Model.Unit oldUnit)
+				oldUnit.PropertyChanged -= cell.UnitPropertyChanged;
+			if(newValue is Shared.Model.Unit newUnit)
+				newUnit.PropertyChanged += cell.UnitPropertyChanged;
 		}
 		void UnitPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{

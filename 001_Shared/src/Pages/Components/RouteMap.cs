@@ -11,7 +11,7 @@ namespace Shared.Pages.Components
         /// Declared with a null default, so Route reads null until assigned or bound.
         /// </summary>
         public static readonly BindableProperty RouteProperty =
-  BindableProperty.Create(propertyName: "Image",
+  BindableProperty.Create(propertyName: nameof(Route),
                           returnType: typeof(ImageEntryImage),
                           declaringType: typeof(RouteMap),
                           defaultValue: default(ImageEntryImage));
