@@ -58,10 +58,16 @@ namespace Tests
                     while (true)
                     {
                         var response = failing.GetContext().Response;
-                        response.StatusCode = 500;
-                        var page = Encoding.UTF8.GetBytes("<html><body>Server Error</body></html>");
-                        response.OutputStream.Write(page, 0, page.Length);
-                        response.Close();
+                        try
+                        {
+                            response.StatusCode = 500;
+                            var page = Encoding.UTF8.GetBytes("<html><body>Server Error</body></html>");
+                            response.OutputStream.Write(page, 0, page.Length);
+                            response.Close();
+                        }
+                        catch (Exception) when (failing.IsListening)
+                        {
+                        }
                     }
                 }
                 catch (Exception)

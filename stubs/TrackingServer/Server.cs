@@ -55,22 +55,29 @@ namespace TrackingServer
                 }
                 var response = context.Response;
                 try {
-                    if (context.Request.Url.AbsolutePath != "/gps/api.aspx") {
-                        response.StatusCode = 404;
-                    } else {
-                        string answer;
-                        lock (this) {
-                            answer = Answer(context.Request.QueryString);
+                    try {
+                        if (context.Request.Url.AbsolutePath != "/gps/api.aspx") {
+                            response.StatusCode = 404;
+                        } else {
+                            string answer;
+                            lock (this) {
+                                answer = Answer(context.Request.QueryString);
+                            }
+                            var bytes = Encoding.UTF8.GetBytes(answer);
+                            response.ContentType = "text/xml; charset=utf-8";
+                            response.OutputStream.Write(bytes, 0, bytes.Length);
                         }
-                        var bytes = Encoding.UTF8.GetBytes(answer);
-                        response.ContentType = "text/xml; charset=utf-8";
-                        response.OutputStream.Write(bytes, 0, bytes.Length);
+                    } catch (Exception e) when (listener.IsListening) {
+                        Console.Error.WriteLine(e);
+                        response.StatusCode = 500;
                     }
-                } catch (Exception e) {
-                    Console.Error.WriteLine(e);
-                    response.StatusCode = 500;
+                    response.Close();
+                } catch (Exception) {
+                    // Stop, or the client, closed the connection under this request: nothing is left to answer.
+                    if (!listener.IsListening) {
+                        return;
+                    }
                 }
-                response.Close();
             }
         }
 
