@@ -87,7 +87,7 @@ namespace Tests
         {
             var tabs = Ui.LogIn();
             var route = Phone.Run(() => Service.Instance.Routes.First());
-            await Task.Run(() => Service.Instance.GetKLM(route));
+            await Task.Run(() => Service.Instance.GetKML(route));
             var vm = Phone.Run(() => (ViewModelMap)((NavigationPage)tabs.Children[1]).CurrentPage.BindingContext);
             Phone.Run(() =>
             {

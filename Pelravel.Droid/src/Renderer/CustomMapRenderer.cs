@@ -61,7 +61,7 @@ namespace Pelravel.Droid.Renderer
             if (e.OldElement != null)
             {
                 //Unsubscribe
-                (e.OldElement as Xamarin.Forms.BindableObject).PropertyChanged -= OldElement_PropertyChanged;
+                (e.OldElement as Xamarin.Forms.BindableObject).PropertyChanged -= FormsMap_PropertyChanged;
                 ((CustomMap)e.OldElement).OnAndroidBatchCommit -= FormsMap_OnAndroidBatchCommit;
             }
             if (e.NewElement != null)
@@ -69,7 +69,7 @@ namespace Pelravel.Droid.Renderer
                 formsMap = (CustomMap)e.NewElement;
                 // The user location layer is enabled later, only after permission is granted.
                 formsMap.IsShowingUser = false;
-                ((BindableObject)formsMap).PropertyChanged += this.OldElement_PropertyChanged;
+                ((BindableObject)formsMap).PropertyChanged += this.FormsMap_PropertyChanged;
 
                 // A batch commit from the shared map triggers a full redraw of markers and route.
                 formsMap.OnAndroidBatchCommit += FormsMap_OnAndroidBatchCommit;
@@ -130,7 +130,7 @@ namespace Pelravel.Droid.Renderer
 
         #region Ignore for now
 
-        private void OldElement_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void FormsMap_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "ShowRoute")
             {

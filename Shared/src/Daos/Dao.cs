@@ -208,13 +208,13 @@ namespace Shared.Daos {
 		}
 
 		/// <summary>
-		/// Gets the HTT pasync3.
+		/// Gets the HTTP reply through an HttpWebRequest.
 		/// </summary>
-		/// <returns>The HT tpasync3.</returns>
+		/// <returns>The HTTP reply.</returns>
 		/// <param name="url">URL.</param>
-		private async static Task<HttpReply> GetHTTPAsync3(string url) {
+		private async static Task<HttpReply> GetHTTPWebRequestAsync(string url) {
 
-			string Out = "";
+			string content = "";
 			HttpStatusCode statuscode = HttpStatusCode.Ambiguous;
 
 			try {
@@ -228,16 +228,16 @@ namespace Shared.Daos {
 					if (statuscode == HttpStatusCode.OK) {
 
 						using (StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("ISO-8859-1"))) {
-							Out = sr.ReadToEnd();
+							content = sr.ReadToEnd();
 						}
 
 					} else {
 						using (StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("ISO-8859-1"))) {
-							Out = sr.ReadToEnd();
+							content = sr.ReadToEnd();
 						}
 
 						//Hvis serveren ikke svare med statuscode == OK sendes der serverError til parent metoden.
-						Out = "";
+						content = "";
 					}
 					response.Dispose();
 				}
@@ -245,9 +245,9 @@ namespace Shared.Daos {
 			} catch (WebException) {
 				statuscode = HttpStatusCode.RequestTimeout;
 			} catch (Exception) {
-				return new HttpReply() { Reply = Out, StatusCode = statuscode };
+				return new HttpReply() { Reply = content, StatusCode = statuscode };
 			}
-			return new HttpReply() { Reply = Out, StatusCode = statuscode };
+			return new HttpReply() { Reply = content, StatusCode = statuscode };
 		}
 
 		public struct HttpReply {
@@ -257,14 +257,14 @@ namespace Shared.Daos {
 		}
 
 		/// <summary>
-		/// Gets the HTT pasync.
+		/// Gets the HTTP reply through an HttpClient.
 		/// </summary>
-		/// <returns>The HT tpasync.</returns>
+		/// <returns>The HTTP reply.</returns>
 		/// <param name="url">URL.</param>
 		private async static Task<HttpReply> GetHTTPAsync(string url) {
 
-			var Out = "";
-			var Out2 = "";
+			var content = "";
+			var errorMessage = "";
 			var statuscode = HttpStatusCode.Ambiguous;
 
 			try {
@@ -273,21 +273,21 @@ namespace Shared.Daos {
 					client.Timeout = TimeSpan.FromSeconds(30.0);
 					var response = await client.GetAsync(url);
 
-					Out = await response.Content.ReadAsStringAsync();
+					content = await response.Content.ReadAsStringAsync();
 					response.EnsureSuccessStatusCode();
 
-					return new HttpReply() { Reply = Out, StatusCode = response.StatusCode };
+					return new HttpReply() { Reply = content, StatusCode = response.StatusCode };
 				}
 			} catch (TaskCanceledException e) {
 				statuscode = HttpStatusCode.RequestTimeout;
-				Out2 = e?.StackTrace;
+				errorMessage = e?.StackTrace;
 			} catch (WebException e) {
 				statuscode = HttpStatusCode.RequestTimeout;
-				Out2 = e?.StackTrace;
+				errorMessage = e?.StackTrace;
 			} catch (Exception e) {
-				Out2 = e?.StackTrace;
+				errorMessage = e?.StackTrace;
 			}
-			return new HttpReply() { Reply = Out, StatusCode = statuscode, ErrorMessage = Out2 };
+			return new HttpReply() { Reply = content, StatusCode = statuscode, ErrorMessage = errorMessage };
 		}
 
 		/// <summary>
@@ -479,7 +479,7 @@ namespace Shared.Daos {
 
 				if (xmlreader.NodeType == XmlNodeType.Element && (xmlreader.Name.Equals("Unit"))) {
 
-					// Xleme readFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
+					// XNode.ReadFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
 					// Derfor skal man være opmærksom på "Unit" elementet som der læses ind i elementet indeholder ikke data.
 
 					XElement elemUnit = XNode.ReadFrom(xmlreader) as XElement;
@@ -540,7 +540,7 @@ namespace Shared.Daos {
 
 				if (xmlreader.NodeType == XmlNodeType.Element && xmlreader.Name.Equals("Route")) {
 
-					// Xleme readFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
+					// XNode.ReadFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
 					// Derfor skal man være opmærksom på "Unit" elementet som der læses ind i elementet indeholder ikke data.
 
 					XElement elemUnit = XNode.ReadFrom(xmlreader) as XElement;
@@ -704,7 +704,7 @@ namespace Shared.Daos {
 
 				if (xmlreader.NodeType == XmlNodeType.Element && xmlreader.Name.Equals("Route")) {
 
-					// Xleme readFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
+					// XNode.ReadFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
 					// Derfor skal man være opmærksom på "Unit" elementet som der læses ind i elementet indeholder ikke data.
 
 					XElement elemUnit = XNode.ReadFrom(xmlreader) as XElement;
@@ -987,7 +987,7 @@ namespace Shared.Daos {
 
 				if (xmlreader.NodeType == XmlNodeType.Element && (xmlreader.Name.Equals("Placemark"))) {
 
-					// Xleme readFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
+					// XNode.ReadFrom metoden læser det element som XmlReader.NodeType = XmlNodeType.Element og deseden flytter den XmlReaderen frem til næste element.
 
 					XElement elemUnit = XNode.ReadFrom(xmlreader) as XElement;
 

@@ -399,7 +399,7 @@ namespace Shared.Services
             return true;
         }
 
-        public async Task<string> GetKLM(Route route)
+        public async Task<string> GetKML(Route route)
         {
             if (route.KML == null)
             {

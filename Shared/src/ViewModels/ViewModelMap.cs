@@ -152,7 +152,7 @@ namespace Shared.ViewModels
                         Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                         {
                             IsBusy = true;
-                            route.KML = await Service.Instance.GetKLM(route);
+                            route.KML = await Service.Instance.GetKML(route);
                             Map.ShowRoute = route;
                             IsBusy = false;
                         });
