@@ -65,7 +65,7 @@ namespace Shared
             };
 
             // The header icon is set only on iOS.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 navPage.Icon = "header.png";
             }
@@ -94,8 +94,6 @@ namespace Shared
         /// </summary>
         public static async Task<bool?> CallHardwareBackPressed()
         {
-            var page = Application.Current.MainPage;
-
             if (Application.Current.MainPage is NavigationPage navPage && navPage.CurrentPage.GetType() != typeof(PageSettings))
             {
                 return false;

@@ -61,7 +61,7 @@ namespace Pelravel.Droid.Renderer
             if (e.OldElement != null)
             {
                 //Unsubscribe
-                (e.OldElement as Xamarin.Forms.BindableObject).PropertyChanged -= FormsMap_PropertyChanged;
+                e.OldElement.PropertyChanged -= FormsMap_PropertyChanged;
                 ((CustomMap)e.OldElement).OnAndroidBatchCommit -= FormsMap_OnAndroidBatchCommit;
             }
             if (e.NewElement != null)
@@ -69,7 +69,7 @@ namespace Pelravel.Droid.Renderer
                 formsMap = (CustomMap)e.NewElement;
                 // The user location layer is enabled later, only after permission is granted.
                 formsMap.IsShowingUser = false;
-                ((BindableObject)formsMap).PropertyChanged += this.FormsMap_PropertyChanged;
+                formsMap.PropertyChanged += this.FormsMap_PropertyChanged;
 
                 // A batch commit from the shared map triggers a full redraw of markers and route.
                 formsMap.OnAndroidBatchCommit += FormsMap_OnAndroidBatchCommit;

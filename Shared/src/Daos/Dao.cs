@@ -475,7 +475,7 @@ namespace Shared.Daos {
 			xmlreader.MoveToContent();
 			xmlreader.Read();
 
-			while (!xmlreader.EOF && !(xmlreader.ReadState != ReadState.Interactive)) {
+			while (!xmlreader.EOF && xmlreader.ReadState == ReadState.Interactive) {
 
 				if (xmlreader.NodeType == XmlNodeType.Element && (xmlreader.Name.Equals("Unit"))) {
 
@@ -496,8 +496,8 @@ namespace Shared.Daos {
 
 						string controlcentral = (string)elemUnit.Element("Controlcentral");
 						string drivernglog = (string)elemUnit.Element("DrivingLog");
-						bool hascontrolcentral = (controlcentral == "1") ? true : false;
-						bool hasdrivernglog = (drivernglog == "1") ? true : false;
+						bool hascontrolcentral = controlcentral == "1";
+						bool hasdrivernglog = drivernglog == "1";
 
 						int noInt;
 						if (!Int32.TryParse(noRawString, out noInt)) {
@@ -718,8 +718,8 @@ namespace Shared.Daos {
 						string comment = (string)elemUnit.Element("Comment");
 						string driver = (string)elemUnit.Element("Driver");
 
-						var startElem = (XElement)elemUnit.Element("Start");
-						var stopElem = (XElement)elemUnit.Element("Stop");
+						var startElem = elemUnit.Element("Start");
+						var stopElem = elemUnit.Element("Stop");
 
 						Location start = LocationFromXElement(startElem);
 						Location stop = LocationFromXElement(stopElem);
@@ -983,7 +983,7 @@ namespace Shared.Daos {
 			xmlreader.MoveToContent();
 			xmlreader.Read();
 
-			while (!xmlreader.EOF && !(xmlreader.ReadState != ReadState.Interactive)) {
+			while (!xmlreader.EOF && xmlreader.ReadState == ReadState.Interactive) {
 
 				if (xmlreader.NodeType == XmlNodeType.Element && (xmlreader.Name.Equals("Placemark"))) {
 

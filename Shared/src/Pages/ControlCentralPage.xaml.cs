@@ -16,10 +16,9 @@ namespace Shared.Pages
             InitializeComponent();
 
             ISettings settings = DependencyService.Get<ISettings>();
-            this.BackgroundColor = settings.GetRemoteBackgroundColor(); ;
-            Color c;
-            this.message.BackgroundColor = this.header.BackgroundColor = this.description.BackgroundColor = c = settings.GetRemoteExtraBackgroundColor();
-            this.labelDescription.TextColor = this.labelHeader1.TextColor = this.labelHeader2.TextColor = c = Color.Black;
+            this.BackgroundColor = settings.GetRemoteBackgroundColor();
+            this.message.BackgroundColor = this.header.BackgroundColor = this.description.BackgroundColor = settings.GetRemoteExtraBackgroundColor();
+            this.labelDescription.TextColor = this.labelHeader1.TextColor = this.labelHeader2.TextColor = Color.Black;
         }
 
         public ControlCentralPage(Shared.ViewModels.ViewModelControlCentral viewModelControlCentral) : this()
